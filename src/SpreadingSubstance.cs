@@ -1,0 +1,68 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SpreadingSubstance : MonoBehaviour
+{
+    public WeaponConfig conf;
+    public AudioSource fireLoop;
+    public float growSpeed = 0.0001f,growTime = 3f, lifeTime=5;
+    private float curTime;
+    private Vector3 newScale;
+    private Coroutine tempCor;
+    void Awake()
+    {
+
+        Destroy(this.gameObject,lifeTime);
+        transform.localScale = Vector3.one;
+    }
+
+    void FixedUpdate()
+    {
+        
+        
+        if(curTime>= growTime)
+        {
+            curTime = growTime;
+            transform.localScale = newScale;
+        }
+        else
+        {
+            curTime+= Time.fixedDeltaTime;
+            transform.localScale += new Vector3(growSpeed,growSpeed,growSpeed);
+            newScale = transform.localScale;
+        }
+    }
+
+    void OnTriggerEnter(Collider other) {
+        if (other.gameObject.CompareTag("Player"))
+        {
+            tempCor = StartCoroutine(DmgPerSec(other));
+        }
+        else if (other.gameObject.CompareTag("Enemies"))
+        {
+            tempCor = StartCoroutine(DmgPerSec(other));
+        }
+    }
+    void OnTriggerExit(Collider other) {
+        if (other.gameObject.CompareTag("Player"))
+        {
+            StopCoroutine(tempCor);
+        }
+        else if (other.gameObject.CompareTag("Enemies"))
+        {
+            StopCoroutine(tempCor);
+        }
+    }
+
+    IEnumerator DmgPerSec(Collider other)
+    {
+        
+        while(true) {
+            yield return new WaitForSeconds(1f);
+            if(other!=null)
+                other.GetComponent<HpScript>()._Health -=  conf.damageOutput;
+                yield return null;
+        }
+    }
+}

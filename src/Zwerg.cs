@@ -1,0 +1,48 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Zwerg : MonoBehaviour
+{
+    Coroutine tempcor;
+    GameObject _hitPoint;
+    HpScript _hp;
+
+    void Start()
+    {
+        _hp = GetComponent<HpScript>();
+    }
+
+    void FixedUpdate()
+    {
+        _hitPoint = FindObjectOfType<hp>().gameObject;
+
+        Vector3 heading = _hitPoint.transform.position - transform.position;
+        transform.LookAt(_hitPoint.transform.position);
+        transform.position += heading * _hp.walkSpeed * Time.fixedDeltaTime;
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.gameObject.CompareTag("Player"))
+        {
+            tempcor = StartCoroutine(AttackPerSec(other, 30, 3));
+        }
+    }
+    void OnTriggerExit(Collider other)
+    {
+        if (other.gameObject.CompareTag("Player"))
+        {
+            StopCoroutine(tempcor);
+        }
+    }
+
+    private IEnumerator AttackPerSec(Collider other, int dmg, float time)
+    {
+        while (true)
+        {
+            other.GetComponent<HpScript>()._Health -= dmg;
+            yield return new WaitForSeconds(time);
+        }
+    }
+}
