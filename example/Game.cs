@@ -52,14 +52,14 @@ public static class Game
 
     static void BuildSampleScene()
     {
-        particle = Make("DeathParticle", prefab: true);
+        particle = Make("Particle", prefab: true);
         Box(Make("Ground", 0, -0.5f, 0), false, 200, 1, 200).tag = "Ground";
         weapons.Clear();
-        Weapon(Type.CanonBullet, 0, 1, 0.3f, 1500, 25);
-        Weapon(Type.ThrowingAxe, 1, 5, 0.5f, 1500, 50, rotation: 20);
-        Weapon(Type.Orb, 2, 5, 1, 500, 20, flyTime: 0.5f);
-        Weapon(Type.Ice, 3, 5, 0.5f, 1500, 10, rotation: 20);
-        Weapon(Type.Molotov, 4, 3, 1, 750, 10, rotation: 20);
+        Weapon(Type.CanonBullet, 0, 1, 0.3f, 2500, 25);
+        Weapon(Type.ThrowingAxe, 1, 5, 0.5f, 2000, 50, rotation: 20);
+        Weapon(Type.Orb, 2, 5, 1, 2000, 20, flyTime: 0.5f);
+        Weapon(Type.Ice, 3, 5, 0.5f, 2000, 10, rotation: 20);
+        Weapon(Type.Molotov, 4, 3, 1, 1000, 10, rotation: 20);
         Weapon(Type.LightningStrike, 5, 3, 0, 0, 1);
         var fire = Box(Make("Fire", prefab: true), true);
         var spreading = fire.AddComponent<SpreadingSubstance>();
@@ -88,7 +88,7 @@ public static class Game
         player = body.AddComponent<FPSPlayerController>();
         body.AddComponent<hp>();
         body.AddComponent<LineRenderer>();
-        var camera = Make("Camera", 0, 1.6f, 0, body.transform);
+        var camera = Make("Camera", 0, 0.8f, 0, body.transform);
         player.playerCamera = camera.AddComponent<Camera>();
         player.holdingHand = Make("HoldingHand", 0.3f, -0.3f, 0.5f, camera.transform).transform;
         player.currentWepUI = Text("WeaponText");
@@ -163,6 +163,7 @@ public static class Game
         var health = o.AddComponent<HpScript>();
         health._entityHealth = 50;
         health.walkSpeed = typeof(T) == typeof(Zwerg) ? 0.2f : 4;
+        health.effectTime = 3;
         health.weaponDrop = drop;
         health.deathParticle = particle;
         o.AddComponent<T>();

@@ -153,6 +153,7 @@ public class FPSPlayerController : MonoBehaviour
         }
 
         rayAmmo -= Time.fixedDeltaTime;
+        if(rayAmmo <= 0) currentAmmoCount = 0;
     }
 
 

@@ -130,6 +130,7 @@ public class SpawnManager : MonoBehaviour
         yield return new WaitForSeconds(2f);
         WaveClear.gameObject.SetActive(false);
         NewWave();
+        ficker123 = null;
     }
 
     public void NewWave()

@@ -42,7 +42,15 @@ public class Rigidbody : Component
         velocity += force * dt;
         if (useGravity) velocity.y -= 9.81f * dt;
         force = Vector3.zero;
+        var from = transform.position;
         transform.position += velocity * dt;
+        // A solid body stops against another solid collider.
+        var own = GetComponent<Collider>();
+        if (own is { enabled: true, isTrigger: false } && Host.Live<Collider>().Any(c => c.gameObject != gameObject && c.enabled && !c.isTrigger && own.Overlaps(c)))
+        {
+            transform.position = from;
+            velocity = Vector3.zero;
+        }
     }
 }
 
