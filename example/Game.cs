@@ -15,8 +15,8 @@ public static class Game
     public static string scene;
     public static FPSPlayerController player;
     public static SpawnManager spawner;
-    public static readonly Dictionary<Type, WeaponConfig> weapons = new Dictionary<Type, WeaponConfig>();
-    public static readonly Dictionary<Type, GameObject> pickups = new Dictionary<Type, GameObject>();
+    public static readonly Dictionary<Type, WeaponConfig> weapons = new();
+    public static readonly Dictionary<Type, GameObject> pickups = new();
     static GameObject particle;
 
     // The objects of the scene before are gone; Awake runs at the next frame, once all stand.

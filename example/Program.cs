@@ -1,6 +1,7 @@
 // The start: begins in the "Start" menu and plays the game from typed lines (see README.md).
 using System;
 using System.Globalization;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -10,8 +11,8 @@ for (string line; (line = Console.ReadLine()) != null;)
 {
     var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
     if (words.Length == 0) continue;
-    var handler = typeof(Scene).GetMethod(words[0]);
-    if (handler?.DeclaringType == typeof(Scene))
+    var handler = typeof(Scene).GetMethod(words[0], BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+    if (handler != null)
     {
         var menu = UnityEngine.Object.FindObjectOfType<Scene>();
         if (menu == null) Console.Error.WriteLine("no menu stands here");
