@@ -51,8 +51,7 @@ public class GameObject : Object
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
     public static GameObject[] FindGameObjectsWithTag(string tag) => Host.objects.Where(o => o.tag == tag && o.activeInHierarchy).ToArray();
 
-    // A copy in the scene, with copies of the components whose fields that pointed into the original point into the copy;
-    // its Awake runs at once.
+    // A copy in the scene, its fields that pointed into the original pointing into the copy; it wakes at once.
     internal GameObject Copy(Transform parent, Vector3 localPosition, Quaternion localRotation)
     {
         var copy = new GameObject(name, false) { tag = tag, layer = layer, activeSelf = activeSelf };
@@ -113,7 +112,8 @@ public class Transform : Component
     public void Rotate(Vector3 eulers) => localRotation *= Quaternion.Euler(eulers.x, eulers.y, eulers.z);
     public void LookAt(Vector3 worldPosition)
     {
-        if ((worldPosition - position).magnitude > 1e-5f) rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
+        var d = (worldPosition - position).normalized;
+        if (d.magnitude > 0) rotation = Quaternion.Euler(-MathF.Asin(d.y) * 180 / MathF.PI, MathF.Atan2(d.x, d.z) * 180 / MathF.PI, 0);
     }
     public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 }
@@ -182,7 +182,6 @@ public static class Host
     public static readonly List<GameObject> objects = new();
     internal static readonly List<Coroutine> coroutines = new();
     internal static readonly List<(GameObject obj, double at)> doomed = new();
-    static readonly Dictionary<(Type, string), MethodInfo> methods = new();
     internal static int frame;
     internal static double now, fixedTime;
 
@@ -201,21 +200,20 @@ public static class Host
         frame++;
         now += dt;
         Time.deltaTime = dt;
-        Each(Awake);
-        Each(b =>
+        Live<MonoBehaviour>().ForEach(Awake);
+        foreach (var b in Live<MonoBehaviour>().Where(b => !b.started))
         {
-            if (b.started || !b.gameObject.activeInHierarchy) return;
             b.started = true;
             Send(b, "Start");
-        });
+        }
         for (fixedTime += dt; fixedTime > Time.fixedDeltaTime - 1e-6; fixedTime -= Time.fixedDeltaTime)
         {
-            Each(b => Send(b, "FixedUpdate"));
+            Live<MonoBehaviour>().ForEach(b => Send(b, "FixedUpdate"));
             Physics.Simulate();
         }
-        Each(b => Send(b, "Update"));
-        foreach (var c in coroutines.ToList())
-            if (!c.done && !c.owner.dead && c.owner.gameObject.activeInHierarchy && c.frame < frame && now > c.resumeAt - 1e-6) c.Advance();
+        Live<MonoBehaviour>().ForEach(b => Send(b, "Update"));
+        foreach (var c in coroutines.ToList().Where(c => !c.done && !c.owner.dead && c.owner.gameObject.activeInHierarchy))
+            if (c.frame < frame && now > c.resumeAt - 1e-6) c.Advance();
         coroutines.RemoveAll(c => c.done || c.owner.dead);
         foreach (var d in doomed.ToList().Where(d => now > d.at - 1e-6))
         {
@@ -223,8 +221,6 @@ public static class Host
             Kill(d.obj);
         }
     }
-
-    static void Each(Action<MonoBehaviour> act) => Live<MonoBehaviour>().ForEach(act);
 
     // The components of type T on the active objects of the scene.
     internal static List<T> Live<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
@@ -240,8 +236,7 @@ public static class Host
     internal static void Send(MonoBehaviour b, string message, object arg = null)
     {
         if (b.dead || !b.gameObject.activeInHierarchy) return;
-        var key = (b.GetType(), message);
-        if (!methods.TryGetValue(key, out var m)) methods[key] = m = key.Item1.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        var m = b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         try { m?.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg }); }
         catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); }
     }

@@ -12,7 +12,6 @@ public struct Vector3
     public static Vector3 zero => new(0, 0, 0);
     public static Vector3 one => new(1, 1, 1);
     public static Vector3 right => new(1, 0, 0);
-    public static Vector3 up => new(0, 1, 0);
     public static Vector3 forward => new(0, 0, 1);
     public float magnitude => ((N.Vector3)this).Length();
     public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
@@ -36,11 +35,6 @@ public struct Quaternion
     public static Quaternion identity => new(N.Quaternion.Identity);
     public static Quaternion Euler(float x, float y, float z) => new(N.Quaternion.CreateFromYawPitchRoll(y * Deg, x * Deg, z * Deg));
     public static Quaternion Inverse(Quaternion r) => new(N.Quaternion.Inverse(r.q));
-    public static Quaternion LookRotation(Vector3 forward, Vector3 up)
-    {
-        N.Vector3 z = N.Vector3.Normalize(forward), x = N.Vector3.Normalize(N.Vector3.Cross(up, z)), y = N.Vector3.Cross(z, x);
-        return new Quaternion(N.Quaternion.CreateFromRotationMatrix(new N.Matrix4x4(x.X, x.Y, x.Z, 0, y.X, y.Y, y.Z, 0, z.X, z.Y, z.Z, 0, 0, 0, 0, 1)));
-    }
     public Vector3 eulerAngles
     {
         get

@@ -111,7 +111,7 @@ public static class Physics
 
     static void Tell(Collider a, Collider b, string message)
     {
-        foreach (var m in a.gameObject.components.OfType<MonoBehaviour>().ToArray()) Host.Send(m, message, b);
-        foreach (var m in b.gameObject.components.OfType<MonoBehaviour>().ToArray()) Host.Send(m, message, a);
+        foreach (var (to, other) in new[] { (a, b), (b, a) })
+            to.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => Host.Send(m, message, other));
     }
 }
