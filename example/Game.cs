@@ -162,7 +162,7 @@ public static class Game
         o.layer = EnemyLayer;
         var health = o.AddComponent<HpScript>();
         health._entityHealth = 50;
-        health.walkSpeed = typeof(T) == typeof(Zwerg) ? 0.2f : 4;
+        health.walkSpeed = typeof(T) == typeof(Zwerg) ? 1.5f : 4;
         health.effectTime = 3;
         health.weaponDrop = drop;
         health.deathParticle = particle;

@@ -75,8 +75,8 @@ public class FPSPlayerController : MonoBehaviour
         closestEnemy = spawner.enemiesAlive[0];
 
         //weapon
-        curCooldown = currentWeapon.shootCooldown;
-        currentAmmoCount = currentWeapon.startAmmoCount;
+        curCooldown = defaultWeapon.shootCooldown;
+        currentAmmoCount = defaultWeapon.startAmmoCount;
         currentWeapon = defaultWeapon;
         currentWeaponIndex = defaultWeapon.weaponIndex;
 
@@ -152,7 +152,7 @@ public class FPSPlayerController : MonoBehaviour
             lineRend.SetPosition(1, playerCamera.transform.position + forward);
         }
 
-        rayAmmo -= Time.fixedDeltaTime;
+        rayAmmo -= Time.deltaTime;
         if(rayAmmo <= 0) currentAmmoCount = 0;
     }
 

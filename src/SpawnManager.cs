@@ -40,7 +40,7 @@ public class SpawnManager : MonoBehaviour
         enemyCounter.text = enemiesAlive.Length.ToString();
 
 
-        if(enemiesAlive.Length == 0 || Input.GetKeyDown(KeyCode.Space))
+        if(!firstWave && (enemiesAlive.Length == 0 || Input.GetKeyDown(KeyCode.Space)))
         {
             print("2");
             if(ace!=null) ace.Play();

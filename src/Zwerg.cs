@@ -19,7 +19,7 @@ public class Zwerg : MonoBehaviour
 
         Vector3 heading = _hitPoint.transform.position - transform.position;
         transform.LookAt(_hitPoint.transform.position);
-        transform.position += heading * _hp.walkSpeed * Time.fixedDeltaTime;
+        transform.position += heading.normalized * _hp.walkSpeed * Time.fixedDeltaTime;
     }
 
     void OnTriggerEnter(Collider other)

@@ -13,12 +13,13 @@ public class JobTests
     static HpScript Hp(GameObject o) => o.GetComponent<HpScript>();
 
     // SampleScene after its first frame, with no input held.
-    static void Play()
+    static void Play(Type weapon = Type.CanonBullet)
     {
         Input.axes.Clear();
         Input.buttons.Clear();
         Input.mouseButtons.Clear();
         Game.Load("SampleScene");
+        Player.currentWeapon = Game.weapons[weapon];
         Game.Run(0.02f);
     }
 
@@ -75,7 +76,7 @@ public class JobTests
     [Fact]
     public void SlingshotFiresForFreeOtherWeaponsSpendAmmoUntilTheSlingshotIsBack()
     {
-        Play();
+        Play(Type.Orb);
         Input.mouseButtons.Add(0);
         Game.Run(0.32f);
         var stone = Object.FindObjectOfType<ProjectileScript>();
@@ -108,6 +109,9 @@ public class JobTests
         Game.Run(0.02f);
         Assert.False(line.enabled);
         Input.mouseButtons.Add(0);
+        var left = Player.rayAmmo;
+        for (int i = 0; i < 50; i++) Host.Step(0.01f);
+        Assert.Equal(left - 0.5f, Player.rayAmmo, 2);
         Game.Run(3);
         Assert.True(enemy == null);
         Assert.Equal(Player.playerCamera.transform.position + Vector3.forward, line.GetPosition(1));
@@ -234,7 +238,7 @@ public class JobTests
         var ice = Projectile(Type.Ice, 0, 0.5f, 0);
         Game.Run(0.14f);
         Assert.Equal(40, Hp(enemy)._Health);
-        Assert.Equal(0.1f, Hp(enemy).walkSpeed);
+        Assert.Equal(0.75f, Hp(enemy).walkSpeed);
         Assert.Equal(90, Hp(Player.gameObject)._Health);
         Assert.True(Hp(Player.gameObject).isEffected);
         Assert.True(ice == null);
@@ -246,15 +250,16 @@ public class JobTests
     {
         Play();
         var fire = Spawn(Game.weapons[Type.Molotov].spreadSubstance, 0, 0, 0);
-        Spawn(Game.weapons[Type.Molotov].spreadSubstance, 20, 0, 0);
-        var enemy = Spawn(Game.spawner.Enemy1, 20, 0, 0);
+        Game.Run(0.5f);
+        var enemy = Spawn(Game.spawner.Enemy1, 1.2f, 0, 0);
         Hp(enemy).walkSpeed = 0;
-        Game.Run(2.1f);
+        Game.Run(1.6f);
         Assert.Equal(80, Hp(Player.gameObject)._Health);
-        Assert.Equal(30, Hp(enemy)._Health);
+        Assert.Equal(40, Hp(enemy)._Health);
         Player.transform.position = new Vector3(10, 0, 0);
         Game.Run(2);
         Assert.Equal(80, Hp(Player.gameObject)._Health);
+        Assert.Equal(20, Hp(enemy)._Health);
         Assert.Equal(4, fire.transform.localScale.x, 1);
         Game.Run(1);
         Assert.True(fire == null);
@@ -266,8 +271,9 @@ public class JobTests
         Play();
         var spawner = Game.spawner;
         Assert.Equal(("1", "2", "Lives: 100"), (spawner.waveCounter.text, spawner.enemyCounter.text, spawner.lives.text));
+        foreach (var enemy in GameObject.FindGameObjectsWithTag("Enemies")) Object.Destroy(enemy);
         Game.Run(5.1f);
-        Assert.Equal("6", spawner.enemyCounter.text);
+        Assert.Equal(("1", "4"), (spawner.waveCounter.text, spawner.enemyCounter.text));
         foreach (var enemy in GameObject.FindGameObjectsWithTag("Enemies")) Object.Destroy(enemy);
         Game.Run(0.1f);
         Assert.True(spawner.WaveClear.gameObject.activeSelf);
