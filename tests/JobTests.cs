@@ -12,7 +12,7 @@ public class JobTests
     static FPSPlayerController Player => Game.player;
     static HpScript Hp(GameObject o) => o.GetComponent<HpScript>();
 
-    // SampleScene after its first frame, with no input held.
+    // SampleScene after its first frame, with no input held and weapon as currentWeapon before Start.
     static void Play(Type weapon = Type.CanonBullet)
     {
         Input.axes.Clear();
