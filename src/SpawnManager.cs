@@ -24,7 +24,7 @@ public class SpawnManager : MonoBehaviour
     public Transform Spawnpoint1, Spawnpoint2, Spawnpoint3, Spawnpoint4;
 
     public float enemyCount;
-    Coroutine ficker123;
+    Coroutine waveClearRoutine;
     GameObject _player;
     // Start is called before the first frame update
     void Start()
@@ -45,8 +45,8 @@ public class SpawnManager : MonoBehaviour
             print("2");
             if(ace!=null) ace.Play();
             WaveClear.gameObject.SetActive(true);
-            if(ficker123 == null)
-            ficker123 = StartCoroutine(RemoveText());
+            if(waveClearRoutine == null)
+            waveClearRoutine = StartCoroutine(RemoveText());
         }
 
 
@@ -130,7 +130,7 @@ public class SpawnManager : MonoBehaviour
         yield return new WaitForSeconds(2f);
         WaveClear.gameObject.SetActive(false);
         NewWave();
-        ficker123 = null;
+        waveClearRoutine = null;
     }
 
     public void NewWave()
