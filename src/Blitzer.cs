@@ -7,7 +7,7 @@ public class Blitzer : MonoBehaviour
     private HpScript _hp;
     private int direction,i;
     private GameObject[] runPoints;
-    private Coroutine tempcor;
+    private Coroutine attackRoutine;
     // Start is called before the first frame update
     void Start()
     {
@@ -31,13 +31,13 @@ public class Blitzer : MonoBehaviour
     void OnTriggerEnter(Collider other) {
         if (other.gameObject.CompareTag("Player"))
         {
-            tempcor =StartCoroutine(AttackPerSec(other, 5, 1));
+            attackRoutine =StartCoroutine(AttackPerSec(other, 5, 1));
         }
     }
     void OnTriggerExit(Collider other) {
         if (other.gameObject.CompareTag("Player"))
         {
-            StopCoroutine(tempcor);
+            StopCoroutine(attackRoutine);
         }
     }
 

@@ -130,8 +130,8 @@ public class FPSPlayerController : MonoBehaviour
 
     void ShootProjectile()
     {
-        GameObject _track = Instantiate(ammoType[currentWeaponIndex],holdingHand.position,playerCamera.transform.rotation);
-        _track.GetComponent<ProjectileScript>().rb.AddForce(forward * _track.GetComponent<ProjectileScript>().config.travelSpeed);
+        GameObject _projectile = Instantiate(ammoType[currentWeaponIndex],holdingHand.position,playerCamera.transform.rotation);
+        _projectile.GetComponent<ProjectileScript>().rb.AddForce(forward * _projectile.GetComponent<ProjectileScript>().config.travelSpeed);
         if(currentWeapon != defaultWeapon)
         currentAmmoCount -= 1;
         curCooldown = currentWeapon.shootCooldown;

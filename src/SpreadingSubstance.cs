@@ -9,7 +9,7 @@ public class SpreadingSubstance : MonoBehaviour
     public float growSpeed = 0.0001f,growTime = 3f, lifeTime=5;
     private float curTime;
     private Vector3 newScale;
-    private Dictionary<Collider, Coroutine> tempCor = new Dictionary<Collider, Coroutine>();
+    private Dictionary<Collider, Coroutine> damageRoutines = new Dictionary<Collider, Coroutine>();
     void Awake()
     {
 
@@ -37,21 +37,21 @@ public class SpreadingSubstance : MonoBehaviour
     void OnTriggerEnter(Collider other) {
         if (other.gameObject.CompareTag("Player"))
         {
-            tempCor[other] = StartCoroutine(DmgPerSec(other));
+            damageRoutines[other] = StartCoroutine(DmgPerSec(other));
         }
         else if (other.gameObject.CompareTag("Enemies"))
         {
-            tempCor[other] = StartCoroutine(DmgPerSec(other));
+            damageRoutines[other] = StartCoroutine(DmgPerSec(other));
         }
     }
     void OnTriggerExit(Collider other) {
         if (other.gameObject.CompareTag("Player"))
         {
-            StopCoroutine(tempCor[other]);
+            StopCoroutine(damageRoutines[other]);
         }
         else if (other.gameObject.CompareTag("Enemies"))
         {
-            StopCoroutine(tempCor[other]);
+            StopCoroutine(damageRoutines[other]);
         }
     }
 

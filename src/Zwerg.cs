@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class Zwerg : MonoBehaviour
 {
-    Coroutine tempcor;
+    Coroutine attackRoutine;
     GameObject _hitPoint;
     HpScript _hp;
 
@@ -26,14 +26,14 @@ public class Zwerg : MonoBehaviour
     {
         if (other.gameObject.CompareTag("Player"))
         {
-            tempcor = StartCoroutine(AttackPerSec(other, 30, 3));
+            attackRoutine = StartCoroutine(AttackPerSec(other, 30, 3));
         }
     }
     void OnTriggerExit(Collider other)
     {
         if (other.gameObject.CompareTag("Player"))
         {
-            StopCoroutine(tempcor);
+            StopCoroutine(attackRoutine);
         }
     }
 
