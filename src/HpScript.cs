@@ -21,8 +21,7 @@ public class HpScript : MonoBehaviour
             {
                 if(weaponDrop!=null)
                 Instantiate(weaponDrop, this.transform.position, Quaternion.identity);
-                Vector3 _spawnPos = this.transform.position;
-                Instantiate(deathParticle, _spawnPos, Quaternion.identity);
+                Instantiate(deathParticle, this.transform.position, Quaternion.identity);
                 if(gameObject.GetComponent<FPSPlayerController>() != null)
                 {
                     SceneManager.LoadScene("GameOver");

@@ -64,20 +64,20 @@ public class ProjectileScript : MonoBehaviour
                 }
             case WeaponConfig.WeaponType.Molotov:
                 {
-                    transform.Rotate(Quaternion.Euler(config.rotationSpeed,0,0).eulerAngles);
+                    transform.Rotate(new Vector3(config.rotationSpeed,0,0));
                     break;
                 }
             case WeaponConfig.WeaponType.ThrowingAxe:
                 {
                      if(isPlanted == false)
                     {
-                        transform.Rotate(Quaternion.Euler(config.rotationSpeed,0,0).eulerAngles);
+                        transform.Rotate(new Vector3(config.rotationSpeed,0,0));
                     }
                     break;
                 }
             case WeaponConfig.WeaponType.Ice:
                 {
-                            transform.Rotate(Quaternion.Euler(0,0,config.rotationSpeed).eulerAngles);
+                            transform.Rotate(new Vector3(0,0,config.rotationSpeed));
                     break;
                 }
             case WeaponConfig.WeaponType.LightningStrike:
@@ -134,7 +134,7 @@ public class ProjectileScript : MonoBehaviour
                 {
                     if(config.spreadSubstance != null)
                         Instantiate(config.spreadSubstance, transform.position,Quaternion.identity);
-                    GameObject _effect = Instantiate(shatterEffect, transform.position,Quaternion.identity);
+                    Instantiate(shatterEffect, transform.position,Quaternion.identity);
                     
                     if(FireLand !=null) 
                         FireLand.Play();
